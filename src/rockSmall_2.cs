@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class rockSmall_2 : rockSmall_1
+{
+}
