@@ -112,15 +112,15 @@ public static class Program
         dynamic big_1 = Rock<rockBig_1>(1f), big_2 = Rock<rockBig_2>(1f);
         foreach (dynamic middle in new[] { middle_1, middle_2 })
         {
-            middle.speedMin = 20f;
-            middle.speedMax = 70f;
+            middle.speedMin = 0.3f;
+            middle.speedMax = 1.2f;
             middle.rockSmall_1 = small_1;
             middle.rockSmall_2 = small_2;
         }
         foreach (dynamic small in new[] { small_1, small_2 })
         {
-            small.speedMin = 30f;
-            small.speedMax = 90f;
+            small.speedMin = 0.5f;
+            small.speedMax = 1.5f;
         }
         foreach (dynamic big in new[] { big_1, big_2 })
         {

@@ -21,7 +21,7 @@ public class rockBig_2 : MonoBehaviour
 
         randPlusMinus = Random.Range(0, 9);
         randRotate = Random.Range(-15, 15);
-        randSpeed = Random.Range(15, 60);
+        randSpeed = Random.Range(0.25f, 1f);
         if (randPlusMinus < 5)
         {
             randX = Random.Range(-4, -1);
@@ -38,11 +38,11 @@ public class rockBig_2 : MonoBehaviour
     {
         if(randPlusMinus < 5)
         {
-            gravity.linearVelocity = new Vector2(randX, randY) * randSpeed * Time.deltaTime;
+            gravity.linearVelocity = new Vector2(randX, randY) * randSpeed;
         }
         else
         {
-            gravity.linearVelocity = new Vector2(randX, randY) * randSpeed * Time.deltaTime;
+            gravity.linearVelocity = new Vector2(randX, randY) * randSpeed;
         }
         gravity.rotation += randRotate * Time.deltaTime;
 

@@ -40,11 +40,11 @@ public class rockMiddle_1 : MonoBehaviour
     {
         if(randPlusMinus < 5)
         {
-            gravity.linearVelocity = new Vector2(randX, randY) * randSpeed * Time.deltaTime;
+            gravity.linearVelocity = new Vector2(randX, randY) * randSpeed;
         }
         else
         {
-            gravity.linearVelocity = new Vector2(randX, randY) * randSpeed * Time.deltaTime;
+            gravity.linearVelocity = new Vector2(randX, randY) * randSpeed;
         }
         gravity.rotation += randRotate * Time.deltaTime;
 

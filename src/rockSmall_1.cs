@@ -38,11 +38,11 @@ public class rockSmall_1 : MonoBehaviour
     {
         if(randPlusMinus < 5)
         {
-            gravity.linearVelocity = new Vector2(randX, randY) * randSpeed * Time.deltaTime;
+            gravity.linearVelocity = new Vector2(randX, randY) * randSpeed;
         }
         else
         {
-            gravity.linearVelocity = new Vector2(randX, randY) * randSpeed * Time.deltaTime;
+            gravity.linearVelocity = new Vector2(randX, randY) * randSpeed;
         }
         gravity.rotation += randRotate * Time.deltaTime;
 

@@ -114,6 +114,7 @@ public class GameTests
     public void BulletsSplitBigIntoMiddleIntoSmallRocksForPoints()
     {
         Play("2");
+        AssertRockSpeedsIgnoreFrameTime();
         Park();
         Shoot("rockBig_1(Clone)");
         Assert.Equal(20, Ship.score);
@@ -122,6 +123,7 @@ public class GameTests
         Assert.Equal(1, Count("rockMiddle_2(Clone)"));
         Assert.Equal(0, Count("bullet(Clone)"));
         Play("1");
+        AssertRockSpeedsIgnoreFrameTime();
         Park();
         Shoot("rockMiddle_1(Clone)");
         Assert.Equal("70", GameObject.Find("score").GetComponent<Text>().text);
@@ -129,10 +131,20 @@ public class GameTests
         Assert.Equal(1, Count("rockSmall_2(Clone)"));
         Play("1");
         Assert.All(Engine.objects.Where(o => o.name.StartsWith("rockSmall")), o => Assert.NotEqual(0, o.GetComponent<Rigidbody2D>().linearVelocity.x));
+        AssertRockSpeedsIgnoreFrameTime();
         Park();
         Shoot("rockSmall_2(Clone)");
         Assert.Equal(170, Ship.score);
         Assert.Equal(3, Engine.objects.Count(o => o.layer == 6));
+    }
+
+    // Rocks drift at a speed per second: a longer frame moves them further, not faster.
+    static void AssertRockSpeedsIgnoreFrameTime()
+    {
+        GameObject[] rocks = Engine.objects.Where(o => o.layer == 6).ToArray();
+        Vector2[] speeds = rocks.Select(o => o.GetComponent<Rigidbody2D>().linearVelocity).ToArray();
+        Engine.Frame(1f / 30);
+        Assert.Equal(speeds, rocks.Select(o => o.GetComponent<Rigidbody2D>().linearVelocity));
     }
 
     static void Shoot(string name)
