@@ -136,8 +136,7 @@ public class playerScript : MonoBehaviour
 
     void SaveHighScore(int score)
     {
-        int currentHighScore = highScore;
-        if (score > currentHighScore)
+        if (score > highScore)
         {
             PlayerPrefs.SetInt("HighScore", score);
             PlayerPrefs.Save();
