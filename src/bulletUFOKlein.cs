@@ -63,8 +63,8 @@ public class bulletUFOKlein : MonoBehaviour
             }
         }
 
-        int randi = Random.Range(0, 9);
-        if(randi < 5)
+        int randTarget = Random.Range(0, 9);
+        if(randTarget < 5)
         {
             if(targetPlayer != null)
             {
