@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of the game, through play's scenes, keys and frames.
+// Tests of what the game does, played through play's scenes, keys and frames.
 public class GameTests
 {
     public GameTests()
